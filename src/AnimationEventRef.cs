@@ -13,7 +13,7 @@ public class AnimationEventRef : MonoBehaviour
 
   List<Action> MethodsToCall;
 
-  public void Init(Action[] methods)
+  public void Init(params Action[] methods)
   {
     MethodsToCall = new List<Action>();
     MethodsToCall.AddRange(methods);

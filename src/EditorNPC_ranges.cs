@@ -11,7 +11,9 @@ public class EditorNPC_ranges : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-	
+		DrawAttack();
+		DrawCalmDown();
+		DrawBattleSerch();
 	}
 
     /// <summary>

@@ -36,7 +36,7 @@ public class Food : MonoBehaviour, IInterractable
         // When a stat type appears more than once, the last entry wins; missing types stay 0.
         foreach (var key in values)
         {
-            if (key.type == StatType.hp)
+            if (key.type == StatType.health)
                 hp = key.value;
 
             if (key.type == StatType.hunger)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using UnityEngine.Experimental.Director;
 
 /// <summary>
 /// Sea creature driven by States, with hp, attacks on the player or on other NPCs, and a corpse
@@ -138,7 +137,7 @@ public class NPCBehaviour : Food
         if (obj_interractable_type != InterractableType.None)
         {
             // Interactable creatures can't be eaten while alive. Once enable_to_eat is set,
-            // interractale_type reports None.
+            // interractale_type reports Food.
             enable_to_eat = false;
         }
         
@@ -206,9 +205,9 @@ public class NPCBehaviour : Food
 
 		rb.useGravity = AboveWater;
 		
-		// && binds tighter than ||, so this means (aggressive and player colour not Unknown) or in
+		// && binds tighter than ||, so this means (aggressive and player colour not Hide) or in
 		// an NPC battle.
-		if (state == States.Agressive && PlayerController.Instance.octopusColorChanger.CurState != PlayerController.ColorState.Unknown ||
+		if (state == States.Agressive && PlayerController.Instance.octopusColorChanger.CurState != ColorChanger.State.Hide ||
 			state == States.NPCBattler)
 		{
 	        BattleMove();
@@ -222,7 +221,7 @@ public class NPCBehaviour : Food
 			// distanceAgressive is compared with a squared distance. For example, 25 triggers
 			// within 5 units.
 			if ((transform.position - player.position).sqrMagnitude < distanceAgressive &&
-				player.octopusColorChanger.CurState != PlayerController.ColorState.Unknown &&
+				player.octopusColorChanger.CurState != ColorChanger.State.Hide &&
 				state != States.NPCBattler)
 			{
 					ToBattleState();
@@ -505,8 +504,8 @@ public class NPCBehaviour : Food
                 {
                     AttackRange = dist < attack_range;
                     // isAttaked allows one hit per attack_cd. The player is attacked only while
-                    // their colour state is not Unknown.
-                    if (AttackRange && !isAttaked && player.octopusColorChanger.CurState != PlayerController.ColorState.Unknown)
+                    // their colour state is not Hide.
+                    if (AttackRange && !isAttaked && player.octopusColorChanger.CurState != ColorChanger.State.Hide)
                     {
                         isAttaked = true;
                         Attack();
@@ -526,8 +525,8 @@ public class NPCBehaviour : Food
                 }
                 
                 // Non-battlers calm down when out of range or when the player's colour becomes
-                // Unknown. Battlers never calm down here.
-                if (dist > calm_down_distance || player.octopusColorChanger.CurState == PlayerController.ColorState.Unknown)
+                // Hide. Battlers never calm down here.
+                if (dist > calm_down_distance || player.octopusColorChanger.CurState == ColorChanger.State.Hide)
                 {
                     if(state != States.NPCBattler)
                     {
@@ -651,7 +650,7 @@ public class NPCBehaviour : Food
     {
         get
         {
-            return enable_to_eat ? InterractableType.None : obj_interractable_type ;
+            return enable_to_eat ? InterractableType.Food : obj_interractable_type ;
         }
     }
 }

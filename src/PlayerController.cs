@@ -187,6 +187,7 @@ public class PlayerController : MonoBehaviour
 
 		StartCoroutine("cr_EnergyConsume");
 		StartCoroutine("cr_HungerConsume");
+		StartCoroutine("cr_WaterConsume");
 
 		jump_button.Init(jump_cd);
 		attack_button.Init(attack_cd);
@@ -455,7 +456,7 @@ public class PlayerController : MonoBehaviour
 	/// </summary>
 	public Ally MakeBaby(Ally ally)
 	{
-		ally.child_flag = true;
+		ally.MakeBaby();
 
 		GameObject baby = GameObject.Instantiate(ally.prefab);
 		baby.transform.position = position + Vector3.right * 5;

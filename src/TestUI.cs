@@ -1,9 +1,5 @@
 using UnityEngine;
-using AssemblyCSharp;
-using ProductConstants;
-using TexturePackerLoader;
 using UnityEngine.UI;
-using LP;
 
 public class TestUI : MonoBehaviour
 {
@@ -48,10 +44,12 @@ public class TestUI : MonoBehaviour
 
 	public void Win()
 	{
+		MainConroller.Instance.task_controller.CompleteMission();
 	}
 
 	public void ClearAll()
 	{
+		PlayerPrefs.DeleteAll();
 	}
 
 }

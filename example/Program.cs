@@ -1,0 +1,95 @@
+// The host: plays the engine's part. It registers and builds the Game scene, then turns lines of
+// standard input into the player's hands, and at the end sends OnApplicationQuit and saves the
+// progress (to the file named by the first argument, game.prefs by default).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		EngineHost.PrefsFile(args.Length > 0 ? args[0] : "game.prefs");
+		UnityEngine.Random.InitState(1);
+		EngineHost.RegisterScene("Game", GameScene.Build);
+		EngineHost.LoadScene("Game");
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) continue;
+			try
+			{
+				Run(words);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("! " + (e is TargetInvocationException ? e.InnerException : e).Message);
+			}
+		}
+		EngineHost.Quit();
+	}
+
+	public static void Run(string[] words)
+	{
+		switch (words[0])
+		{
+			case "frames": EngineHost.Frames(int.Parse(words[1])); break;
+			case "axis":
+				EngineHost.SetAxis("Horizontal", float.Parse(words[1], CultureInfo.InvariantCulture));
+				EngineHost.SetAxis("Vertical", float.Parse(words[2], CultureInfo.InvariantCulture));
+				break;
+			case "height": UnityEngine.Object.FindObjectOfType<HeigthSlider>().value = float.Parse(words[1], CultureInfo.InvariantCulture); break;
+			case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(words[1])); break;
+			case "call": Call(words[1], words.Skip(2).ToArray()); break;
+			case "open": EngineHost.Find(words[1]).SetActive(true); break;
+			case "close": EngineHost.Find(words[1]).SetActive(false); break;
+			case "status": Status(); break;
+			default: Console.WriteLine("? frames N | axis H V | height V | key K | call Type.Method [args] | open NAME | close NAME | status"); break;
+		}
+	}
+
+	// Type.Method [args] calls the method on the scene's object of that type (or the static one);
+	// Name.onClick taps the button of the object of that name.
+	static void Call(string target, string[] args)
+	{
+		string[] parts = target.Split('.');
+		Type type = typeof(MainConroller).Assembly.GetType(parts[0]);
+		if (type == null && parts[1] == "onClick")
+		{
+			EngineHost.Find(parts[0]).GetComponent<Button>().onClick.Invoke();
+			return;
+		}
+		object obj = typeof(Component).IsAssignableFrom(type) ? EngineHost.FindComponent(type) : null;
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+			.First(m => m.Name == parts[1] && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+		object[] values = method.GetParameters().Select((p, i) => i >= args.Length ? Type.Missing :
+			p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+		object result = method.Invoke(obj, values);
+		if (result != null) Console.WriteLine(result);
+	}
+
+	// The screen: every active text, then the player and the mission.
+	static void Status()
+	{
+		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.text != ""))
+			Console.WriteLine("  " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
+		var player = PlayerController.Instance;
+		Console.WriteLine(string.Format("player: health {0}/{1} energy {2}/{3} hunger {4}/{5} oxygen {6}/{7} position {8} heading {9:F0}",
+			player.Stats[StatType.health], player.Stats.GetMaxValue(StatType.health), player.Stats[StatType.energy], player.Stats.GetMaxValue(StatType.energy),
+			player.Stats[StatType.hunger], player.Stats.GetMaxValue(StatType.hunger), player.Stats[StatType.water], player.Stats.GetMaxValue(StatType.water),
+			player.position, player.transform.eulerAngles.y));
+		Console.WriteLine(string.Format("gold {0} level {1} exp {2}/{3}{4}", StaticData.GoldCurrent, StaticData.PlayerLevel, StaticData.PlayerExp,
+			StaticData.ExpToNewLvl[StaticData.PlayerLevel - 1], Time.timeScale == 0 ? " (paused)" : ""));
+		Task task = MainConroller.Instance.task_controller.current_task;
+		Console.WriteLine(string.Format("mission {0}: {1} ({2}, {3} to go)", StaticData.MissionLevel, task.description, task.action_req, task.TotalReq));
+	}
+
+	static string Path(Transform t)
+	{
+		return t.parent == null || t.parent.name == "Game" ? t.name : Path(t.parent) + "/" + t.name;
+	}
+}

@@ -1,0 +1,7 @@
+public enum InterractableType
+{
+	None,
+	Food,
+	Enemy,
+	Ally
+}

@@ -1,0 +1,2 @@
+using Xunit;
+public class StaticDataTests { [Fact] public void T() { Assert.True(true); } }
