@@ -72,7 +72,7 @@ public class BotController : MonoBehaviour
       // removed one is skipped until the next cycle.
       for (int i = 0; i < objects_spawned.Count; i++)
       {
-        if ((objects_spawned[i].position - player.position).sqrMagnitude > destroy_radius_sqr && !objects_spawned[i].NPC.DotReturnPullWhileNotEated)
+        if ((objects_spawned[i].position - player.position).sqrMagnitude > destroy_radius_sqr && (objects_spawned[i].NPC == null || !objects_spawned[i].NPC.DotReturnPullWhileNotEated))
         {
           ReturnInPull(objects_spawned[i]);
         }
@@ -91,7 +91,8 @@ public class BotController : MonoBehaviour
     pull.Return(node.obj, node.pull_key);
     objects_spawned.Remove(node);
     // Clears the keep flag so the pooled object starts unprotected next time.
-    node.NPC.DotReturnPullWhileNotEated = false;
+    if (node.NPC != null)
+      node.NPC.DotReturnPullWhileNotEated = false;
   }
 
   void Update()
@@ -237,7 +238,7 @@ public class BotController : MonoBehaviour
 
     ReturnInPull(node);
 
-    OnEated?.Invoke(node.NPC);
+    OnEated?.Invoke(sender);
   }
 
   public event System.Action<Food> OnSpawn;

@@ -10,6 +10,8 @@ public class NPCBattle : MonoBehaviour
 	public NPCBehaviour[] side_a;
 	public NPCBehaviour[] side_b;
 
+	bool ended;
+
 	void Start()
 	{
 		foreach (var npc in side_a.Concat(side_b))
@@ -23,15 +25,19 @@ public class NPCBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by a creature of side whose enemy has just died: it takes the next live enemy.
+	/// Called by a creature of side whose enemy is dead: it takes the next live enemy. The winners
+	/// go on striking the dead, so the mission completes only the first time.
 	/// </summary>
 	public void battleProgress(NPCBehaviour npc, int side)
 	{
 		NPCBehaviour enemy = (side == 0 ? side_b : side_a).FirstOrDefault(x => !x.Dead);
 
-		if (enemy == null)
-			MainConroller.Instance.task_controller.CompleteMission();
-		else
+		if (enemy != null)
 			npc.ToNPCBattleState(enemy, this, side);
+		else if (!ended)
+		{
+			ended = true;
+			MainConroller.Instance.task_controller.CompleteMission();
+		}
 	}
 }

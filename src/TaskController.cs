@@ -220,9 +220,8 @@ public class TaskController : MonoBehaviour {
         {
             if(current_task.action_req == TaskAction.Eat)
             {               
-               // First throws when no key matches, unlike FirstOrDefault in the event handlers, so
-               // the null check after it never catches a mismatch.
-               Task.TaskKeyValuePair kvp = current_task.task_keys_values.First(x => obj.task_keys.Contains(x.task_key));
+               // Food whose keys are not the task's gives no pair and counts for nothing.
+               Task.TaskKeyValuePair kvp = current_task.task_keys_values.FirstOrDefault(x => obj.task_keys.Contains(x.task_key));
                if(kvp != null && kvp.value > 0) {
                     // Here the zone rule is enforced: with ZoneReq set, progress counts only while
                     // the player is inside the trigger.
@@ -237,7 +236,7 @@ public class TaskController : MonoBehaviour {
             {
                 NPCBehaviour bot = obj.GetComponent<NPCBehaviour>();
 
-                if(bot.isQuest)
+                if(bot != null && bot.isQuest)
                 {
                     Task.TaskKeyValuePair kvp = current_task.task_keys_values.First(x => obj.task_keys.Contains(x.task_key));
 

@@ -1,2 +1,0 @@
-using Xunit;
-public class StaticDataTests { [Fact] public void T() { Assert.True(true); } }
