@@ -224,6 +224,7 @@ namespace UnityEngine
 			bool now = activeInHierarchy;
 			if (now == active_cached) return;
 			active_cached = now;
+			if (!now) Physics.Forget(transform);
 			foreach (var c in components.ToArray())
 			{
 				if (active_cached != now) return;
@@ -330,6 +331,7 @@ namespace UnityEngine
 			{
 				enabled_value = value;
 				(this as MonoBehaviour)?.UpdateLive();
+				if (!value && this is Collider) Physics.Forget(this);
 			}
 		}
 	}

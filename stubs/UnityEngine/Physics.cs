@@ -212,6 +212,13 @@ namespace UnityEngine
 			foreach (var mb in q.gameObject.components.OfType<MonoBehaviour>().ToArray()) mb.Send(message, to_q);
 		}
 
+		// A collider switched off leaves the physics scene: switched on again, it touches anew.
+		internal static void Forget(Component c)
+		{
+			foreach (var key in touching.Where(t => t.Value.Item1.gameObject == c.gameObject || t.Value.Item2.gameObject == c.gameObject).Select(t => t.Key).ToList())
+				touching.Remove(key);
+		}
+
 		internal static void Reset() { touching.Clear(); }
 	}
 }
