@@ -40,8 +40,8 @@ public class AchievementsDataManager : Singleton<AchievementsDataManager>
     var achievmentState = GetAchievementState(id);
     if (achievmentState)
     {
-      // Invoked without a null check; throws if nothing has subscribed.
-      OnAchievementOpen(constData.achievements[id].title);
+      // Nobody listens yet while MainConroller.Awake restores the allies' babies.
+      OnAchievementOpen?.Invoke(constData.achievements[id].title);
       Debug.Log("opened achievement with id = " + id + " " + constData.achievements[id].title);
     }
     return GetAchievementState(id);
