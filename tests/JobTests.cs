@@ -103,6 +103,8 @@ public class JobTests
 		Assert.Contains(World.Find("Pool").GetComponentsInChildren<InGamePopup>(), p => p.text.text == "-20");
 		Assert.Equal(ColorChanger.State.Rage, World.Player.octopusColorChanger.CurState);
 		Assert.True(ally.AttackingEnemy);
+		World.Frames(2);
+		Assert.Equal(0.25f, barracuda.indicator.value, 3);
 
 		World.Kill(barracuda);
 		Assert.Equal(30, StaticData.GoldCurrent);
@@ -406,6 +408,7 @@ public class JobTests
 		World.Start();
 		var ally = World.Get<Ally>("Dolphin1");
 		World.Place(ally.transform.position + back, ally.transform.position);
+		Assert.True(World.Find("AllyButton").activeSelf);
 		Assert.Equal("Add to pod", World.Text("AllyButton/Label"));
 		World.Tap("AllyButton");
 		Assert.True(ally.ally);
@@ -498,6 +501,8 @@ public class JobTests
 		Assert.Same(World.Get<CullDistances>("Camera").distances, World.Get<Camera>("Camera").layerCullDistances);
 		Assert.Equal(2.45f, World.Find("Sign").transform.localScale.x, 2);
 		Assert.True(Vector3.Distance(World.Find("Dancer").transform.position, new Vector3(30, 85, -20)) > 0.01f);
+		var arrow = World.Find("Sign/Arrow").transform;
+		Assert.Equal(Vector3.zero, arrow.forward - (World.Find("Camera").transform.position - arrow.position).normalized);
 		World.NoErrors();
 	}
 
@@ -556,6 +561,9 @@ public class JobTests
 		World.Frames(160);
 		Assert.True(World.Find("WinScreen").activeSelf);
 		test.ClearAll();
+		Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
+		StaticData.Save();
+		typeof(MainConroller).GetMethod("Clear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(World.Main, null);
 		Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
 		World.NoErrors();
 	}

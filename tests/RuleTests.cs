@@ -165,6 +165,8 @@ public class RuleTests
 		Assert.False(copy.ZoneReq);
 		copy.point = new GameObject("Point").transform;
 		Assert.True(copy.ZoneReq);
+		copy.radius = 0;
+		Assert.False(copy.ZoneReq);
 	}
 
 	[Fact]
@@ -172,6 +174,11 @@ public class RuleTests
 	{
 		World.Start();
 		var bots = BotController.Instance;
+		for (int i = 0; i < 10; i++)
+		{
+			var offset = bots.Spawn("Fish").transform.position - World.Player.position;
+			Assert.InRange(new Vector3(offset.x, 0, offset.z).magnitude, 40, 90);
+		}
 		var near = bots.Spawn("Shark", true);
 		var far = bots.Spawn("Shark", true);
 		far.transform.position = World.Player.position + Vector3.right * 300;
@@ -283,7 +290,7 @@ public class RuleTests
 
 		var popup = World.Main.popup;
 		popup.Show("One");
-		World.Frames(150);
+		World.Frames(100);
 		popup.Show("Two");
 		World.Frames(150);
 		Assert.True(popup.gameObject.activeSelf);
