@@ -60,7 +60,9 @@ public static class Program
 		Type type = typeof(MainConroller).Assembly.GetType(parts[0]);
 		if (type == null && parts[1] == "onClick")
 		{
-			EngineHost.Find(parts[0]).GetComponent<Button>().onClick.Invoke();
+			var button = EngineHost.Find(parts[0]).GetComponent<Button>();
+			if (button.gameObject.activeInHierarchy && button.interactable) button.onClick.Invoke();
+			else Console.WriteLine(parts[0] + " is not shown or not enabled");
 			return;
 		}
 		object obj = typeof(Component).IsAssignableFrom(type) ? EngineHost.FindComponent(type) : null;

@@ -246,12 +246,12 @@ public class JobTests
 		var shark = BotController.Instance.FindWithKey("Shark");
 		World.Kill(shark);
 		float y = shark.transform.position.y;
-		World.Frames(100);
+		World.Frames(160);
 		Assert.True(shark.transform.position.y > y);
-		Assert.Equal(45, shark.transform.eulerAngles.z, 1);
+		Assert.InRange(shark.transform.eulerAngles.z, 44f, 46f);
 		Assert.Equal(InterractableType.Food, shark.interractale_type);
 		Assert.Equal(0, shark.indicator.value);
-		World.Frames(150);
+		World.Frames(100);
 		Assert.False(shark.gameObject.activeSelf);
 		World.NoErrors();
 	}

@@ -28,7 +28,13 @@ static class World
 	public static GameObject Find(string name) { return EngineHost.Find(name); }
 	public static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 	public static string Text(string name) { return Get<Text>(name).text; }
-	public static void Tap(string button) { Get<Button>(button).onClick.Invoke(); }
+	// A tap reaches only a shown, interactable button.
+	public static void Tap(string name)
+	{
+		var button = Get<Button>(name);
+		Assert.True(button.gameObject.activeInHierarchy && button.interactable, name);
+		button.onClick.Invoke();
+	}
 	public static void Frames(int count) { EngineHost.Frames(count); }
 	public static int Stat(StatType type) { return Player.Stats[type]; }
 
@@ -45,9 +51,9 @@ static class World
 	{
 		for (int i = 0; i < 20 && !npc.Dead; i++)
 		{
+			Frames(50);
 			Place(npc.transform.position - Player.transform.forward * 6, npc.transform.position);
 			Tap("AttackButton");
-			Frames(50);
 		}
 	}
 
