@@ -65,13 +65,31 @@ public static class Program
 			else Console.WriteLine(parts[0] + " is not shown or not enabled");
 			return;
 		}
+		if (type == null)
+		{
+			Console.WriteLine("? no type " + parts[0] + " in the game");
+			return;
+		}
 		object obj = typeof(Component).IsAssignableFrom(type) ? EngineHost.FindComponent(type) : null;
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
-			.First(m => m.Name == parts[1] && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
-		object[] values = method.GetParameters().Select((p, i) => i >= args.Length ? Type.Missing :
-			p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-		object result = method.Invoke(obj, values);
-		if (result != null) Console.WriteLine(result);
+		// The first method of that name whose parameters the words can be read as.
+		foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+			.Where(m => m.Name == parts[1] && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length))
+		{
+			object[] values;
+			try
+			{
+				values = method.GetParameters().Select((p, i) => i >= args.Length ? Type.Missing :
+					p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+			}
+			catch (InvalidCastException)
+			{
+				continue;
+			}
+			object result = method.Invoke(obj, values);
+			if (result != null) Console.WriteLine(result);
+			return;
+		}
+		Console.WriteLine("? no " + target + " takes " + args.Length + " such arguments");
 	}
 
 	// The screen: every active text, then the player and the mission.
