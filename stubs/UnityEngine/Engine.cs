@@ -19,14 +19,14 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float time { get { return (float)now; } }
-		public static float unscaledTime { get { return (float)unscaled_now; } }
 	}
 
 	public static class Debug
 	{
 		internal static readonly List<(Vector3 start, Vector3 end, Color color)> lines = new List<(Vector3, Vector3, Color)>();
 
-		public static bool isDebugBuild { get; internal set; } = true;
+		// The stand-in runs as a development build.
+		public static bool isDebugBuild { get { return true; } }
 
 		public static void Log(object message) { EngineHost.log?.WriteLine(message); }
 

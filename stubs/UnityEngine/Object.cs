@@ -191,7 +191,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; }
-		public GameObject gameObject { get { return this; } }
 
 		public GameObject() : this("New Game Object") { }
 
@@ -256,7 +255,6 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)Attach(typeof(T), true); }
-		public Component AddComponent(Type type) { return Attach(type, true); }
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
