@@ -452,9 +452,8 @@ public class JobTests
 		World.Player.statBox.Show();
 		Assert.Equal("Level: 2", World.Text("Statistic/Level"));
 		Assert.Equal("Health: 130", World.Text("Statistic/Health"));
-		StaticData.Save();
 
-		World.Start(0, () => { });
+		World.Start();
 		Assert.Equal(0, StaticData.GoldCurrent);
 		World.Start(0, () =>
 		{
