@@ -36,10 +36,10 @@ public class Ally : MonoBehaviour, IInterractable
         ally = true;
         statBox.AddToHerd();
         player = PlayerController.Instance;
-        // Keeps the first enemy while aggro lasts, but every player attack refreshes the aggro
+        // Keeps the first live enemy while aggro lasts, but every player attack refreshes the aggro
         // timer.
         player.OnAttackEnemy += (NPCBehaviour obj) => {
-            if (enemy == null)
+            if (enemy == null || enemy.Dead)
             {
                 enemy = obj;
             }
@@ -100,7 +100,7 @@ public class Ally : MonoBehaviour, IInterractable
 
     private void AE_Attack()
     {
-        if (!AttackingEnemy)
+        if (!AttackingEnemy || (enemy.transform.position - transform.position).sqrMagnitude > attack_range_sqr)
             return;
         enemy.TakeDamage(damage);
         current_attack_cd = attack_cd;

@@ -75,6 +75,8 @@ public class MainConroller : MonoBehaviour {
     public QuestRewardScreen questRewardInfo;
     public TutorialController Tutor;
 
+    AchievementsDataManager.AchievementOpen on_achievement_open;
+
     /// <summary>
     /// Order matters: static data loads first, the pool before spawns, and the task is set only
     /// after the task controller is initialised.
@@ -98,7 +100,7 @@ public class MainConroller : MonoBehaviour {
         newAchievementPop.gameObject.SetActive(false);
         // Subscribes without a null check, so a missing achievements manager throws here despite
         // the log above.
-        AchievementsDataManager.Instance.OnAchievementOpen += (string achTitle) => { 
+        AchievementsDataManager.Instance.OnAchievementOpen += on_achievement_open = (string achTitle) => { 
                 newAchievementPop.Show(achTitle); 
         };
 
@@ -167,6 +169,8 @@ public class MainConroller : MonoBehaviour {
 
             StaticData.AddGold(task_controller.Current_task.reward);
             StaticData.AddExp(50);
+            gold.text = StaticData.GoldCurrent.ToString();
+            lvl.text = StaticData.PlayerLevel.ToString();
             
             // Saved straight after the reward so progress survives an immediate quit.
             StaticData.Save();
@@ -182,6 +186,8 @@ public class MainConroller : MonoBehaviour {
                 questRewardInfo.ShowQuestRewardScreen(task_controller.current_task.reward.ToString(), task_controller.current_task.description);
                 StaticData.AddGold(task_controller.Current_task.reward);
                 StaticData.AddExp(50);
+                gold.text = StaticData.GoldCurrent.ToString();
+                lvl.text = StaticData.PlayerLevel.ToString();
 
                 StaticData.Save();
                 MIBEVO_Show.Instance.ShowNow();
@@ -289,6 +295,14 @@ public class MainConroller : MonoBehaviour {
     private void OnApplicationQuit()
     {
         StaticData.Save();
+    }
+
+    /// <summary>
+    /// The achievements manager outlives the scene, so the popup's handler leaves with it.
+    /// </summary>
+    private void OnDestroy()
+    {
+        AchievementsDataManager.Instance.OnAchievementOpen -= on_achievement_open;
     }
 
 }

@@ -417,6 +417,8 @@ public class NPCBehaviour : Food
 		indicator.value = 0;
         anim.Play("Death");
 		indicator.Hide ();
+		if (die_snd != string.Empty)
+			Sounder.Instance.Play(die_snd);
 		
 		if (eatable_corpse) {
 			enable_to_eat = true;

@@ -39,8 +39,6 @@ public class NPCDance : MonoBehaviour
 
 		Vector3 direction = (target.position - MyTransform.position).normalized;
 
-		// Converting to Vector2 drops z. Translate applies the offset in local space.
-		Vector2 direction2 = direction * step;
-		MyTransform.Translate(direction2);
+		MyTransform.position += direction * step;
 	}
 }

@@ -53,6 +53,7 @@ public class PlayerController : MonoBehaviour
 	private Dictionary<StatType, Indicator> indicators;										// индикаторы
 	private PlayerStats stats;																// характеристики и состояние
 	private bool ally_info_popup_enable = true;												// разрешено показывать информацию о возможности взять напарника
+	private Ally found_ally;																// напарник, для которого показана кнопка
 	#endregion
 
 	#region Actions
@@ -369,8 +370,8 @@ public class PlayerController : MonoBehaviour
 
 		anim.SetTrigger("Eat");
 		
-		// The count was taken before removal, so the button stays on when more food was in reach.
-		btn_eat_image.gameObject.SetActive(victims.Length > 1);
+		// Endless food stays in reach, so the button stays on while anything edible is left.
+		btn_eat_image.gameObject.SetActive(linked_ojects.Any(x => x.interractale_type == InterractableType.Food));
 	}
 
 	#endregion
@@ -403,6 +404,7 @@ public class PlayerController : MonoBehaviour
 				btn_ally_image.sprite = ally_spr;
 				btn_ally_image.GetComponentInChildren<Text>().text = "Add to pod";
 				btn_ally_image.gameObject.SetActive(true);
+				found_ally = ally;
 			}
 			else
 			{
@@ -418,6 +420,7 @@ public class PlayerController : MonoBehaviour
 				btn_ally_image.sprite = baby_spr;
 				btn_ally_image.GetComponentInChildren<Text>().text = "Make baby";
 				btn_ally_image.gameObject.SetActive(true);
+				found_ally = ally;
 			}
 			else
 			{
@@ -429,11 +432,11 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// First throws if no ally is in contact, so the ally button must only be shown while one is.
+	/// Acts on the ally that AllyFound last showed the button for.
 	/// </summary>
 	public void AddAlly()
 	{
-		var ally = (Ally)linked_ojects.First(x => x.interractale_type == InterractableType.Ally);
+		var ally = found_ally;
 		if (!ally.ally)
 		{
 			ally.AddToHerd();
@@ -652,8 +655,9 @@ public class PlayerController : MonoBehaviour
 			else if (motion_speed == 0 && refillTimer > energy_refill_CD)
 				refill();
 
-			// Buttons are re-enabled every frame from current energy and cooldown state.
-			dash_button.button.interactable = stats[StatType.energy] >= dash_energy_price && dash_button.isReady;
+			// Buttons are re-enabled every frame from current energy (and hunger, for the dash) and
+			// cooldown state.
+			dash_button.button.interactable = stats[StatType.energy] >= dash_energy_price && stats[StatType.hunger] > 0 && dash_button.isReady;
 			attack_button.button.interactable = stats.GetCurrentValue(StatType.energy) >= attack_energy_price && attack_button.isReady;
 			hide_button.button.interactable = stats.GetCurrentValue(StatType.energy) >= hide_energy_price && hide_button.isReady;
 		}
@@ -666,8 +670,6 @@ public class PlayerController : MonoBehaviour
 		while (true)
 		{
 			yield return wfs;
-			// This overwrites the frame's energy check for the dash button once per tick.
-			dash_button.button.interactable = stats[StatType.hunger] > 0 && dash_button.isReady;
 
 			// Zero hunger costs 1 health plus out_of_food_damage each tick. At 50 or more hunger,
 			// health regains 1% of its maximum, rounded down.

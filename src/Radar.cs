@@ -80,7 +80,7 @@ public class Radar : MonoBehaviour
         foreach (NPCBehaviour npc in npces.ToList())
         {
             if (npc == null)
-                return;
+                continue;
             Vector3 velocityDif = npc.transform.position - playerTransform.transform.position;
             // 4950 is a squared distance, which is a radius of about 70.4 units.
             if (velocityDif.sqrMagnitude < 4950f)

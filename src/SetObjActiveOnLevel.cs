@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using System.Collections.Generic;
 
 /// <summary>
 /// The objects each mission level uses, active only while StaticData.MissionLevel is that level,
@@ -20,11 +21,18 @@ public class SetObjActiveOnLevel : MonoBehaviour
 	// Unit of a Reach mission's radius; the mission's key count is the multiplier.
 	public float radius;
 
+	// Mission creatures read as dead until their Init, so only the ones killed here count as dead.
+	HashSet<NPCBehaviour> killed = new HashSet<NPCBehaviour>();
+
 	void Awake()
 	{
 		foreach (var level in levels)
 			foreach (var obj in level.objects)
+			{
 				obj.SetActive(level.level == StaticData.MissionLevel);
+				foreach (var npc in obj.GetComponentsInChildren<NPCBehaviour>())
+					npc.OnDeath += x => killed.Add(x);
+			}
 	}
 
 	LevelObjects GetLevel(int level)
@@ -47,7 +55,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
 			return null;
 
 		NPCBehaviour npc = level.objects.SelectMany(x => x.GetComponentsInChildren<NPCBehaviour>())
-			.FirstOrDefault(x => !x.Dead && x.task_keys.Contains(key));
+			.FirstOrDefault(x => !killed.Contains(x) && x.task_keys.Contains(key));
 
 		return npc != null ? npc.transform : null;
 	}

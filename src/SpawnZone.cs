@@ -44,6 +44,15 @@ public class SpawnZone : MonoBehaviour {
 		var item = pull.Pop(GetRndObject());
 		item.transform.position = position;
 		objects_spawned.Add(item);
+		// Pooled items come back, so the handler is added once per item.
+		item.GetComponent<Food>().OnEat -= Eated;
+		item.GetComponent<Food>().OnEat += Eated;
+	}
+
+	// Only single food raises OnEat; it is used up.
+	void Eated(Food food){
+		if(objects_spawned.Remove(food.gameObject))
+			pull.Return(food.gameObject);
 	}
 
 	void Clear(){

@@ -30,10 +30,10 @@ public class StaticData {
 
     public static void AddExp(int value ) {
         PlayerExp += value;
-        // Valid for PlayerLevel 1..29, because ExpToNewLvl has 29 entries. At most one level is
-        // gained per call. Example: level 1, exp 90, add 30 gives 120 ≥ 100, so level 2 with 20
-        // exp.
-        if (PlayerExp >= ExpToNewLvl[PlayerLevel - 1]) 
+        // ExpToNewLvl has 29 entries, so level 30 is the last and gains no further level. At most
+        // one level is gained per call. Example: level 1, exp 90, add 30 gives 120 ≥ 100, so
+        // level 2 with 20 exp.
+        if (PlayerLevel <= ExpToNewLvl.Length && PlayerExp >= ExpToNewLvl[PlayerLevel - 1]) 
         {
             PlayerExp -= ExpToNewLvl[PlayerLevel - 1];
             PlayerLevel++;
@@ -125,7 +125,7 @@ public class StaticData {
 
         /// <summary>
         /// Counts thresholds ≤ PlayerLevel: level 1 gives 1, level 12 gives 3. At level 30 or more
-        /// no threshold is above, so 0 is returned.
+        /// every threshold is passed, so all of them are counted.
         /// </summary>
         public int ChildCapacity {
             get {
@@ -133,7 +133,7 @@ public class StaticData {
                     if (levels_to_child[i] > StaticData.PlayerLevel)
                         return i;
                 }
-                return 0;
+                return levels_to_child.Length;
             }
         }
 
@@ -143,7 +143,7 @@ public class StaticData {
                     if (levels_to_ally[i] > StaticData.PlayerLevel)
                         return i;
                 }
-                return 0;
+                return levels_to_ally.Length;
             }
         }
 
@@ -247,6 +247,7 @@ public class StaticData {
         PlayerLevel = PlayerPrefs.GetInt("PlayerLevel");
         PlayerExp = PlayerPrefs.GetInt("PlayerExp");
         HigestLevel = PlayerPrefs.GetInt("HigestLevel");
+        MissionLevel = PlayerPrefs.GetInt("MissionLevel");
 
         TutorialCompleted = PlayerPrefs.GetInt("TutorialCompleted") == 1;
 
@@ -269,6 +270,8 @@ public class StaticData {
         PlayerLevel = 1;
         PlayerExp = 0;
         HigestLevel = 1;
+        MissionLevel = 0;
+        ally_info.Init(0, 0);
         StatLevels[StatType.health] = 0;
         StatLevels[StatType.energy] = 0;
         StatLevels[StatType.hunger] = 0;

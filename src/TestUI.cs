@@ -50,6 +50,7 @@ public class TestUI : MonoBehaviour
 	public void ClearAll()
 	{
 		PlayerPrefs.DeleteAll();
+		StaticData.LoadDefault();
 	}
 
 }

@@ -11,8 +11,9 @@ public class JobTests
 	[Fact]
 	public void Start_loads_progress_sets_the_mission_and_shows_the_tutorial()
 	{
-		World.Start(3, () =>
+		World.Start(0, () =>
 		{
+			PlayerPrefs.SetInt("MissionLevel", 3);
 			PlayerPrefs.SetInt("GoldCurrent", 500);
 			PlayerPrefs.SetInt("PlayerLevel", 2);
 			PlayerPrefs.SetInt("TutorialCompleted", 0);
@@ -82,7 +83,13 @@ public class JobTests
 		World.Tap("HideButton");
 		Assert.Equal(20, World.Stat(StatType.energy));
 		Assert.Equal(ColorChanger.State.Hide, player.octopusColorChanger.CurState);
-		World.Frames(260);
+		World.Frames(130);
+		// Energy 20 is under the dash's 30 through the hunger ticks too.
+		for (int i = 0; i < 130; i++)
+		{
+			World.Frames(1);
+			Assert.False(player.dash_button.button.interactable);
+		}
 		Assert.Equal(ColorChanger.State.Normal, player.octopusColorChanger.CurState);
 		Assert.True(player.jump_button.isReady && player.hide_button.isReady);
 		World.NoErrors();
@@ -104,6 +111,9 @@ public class JobTests
 		Assert.Equal(ColorChanger.State.Rage, World.Player.octopusColorChanger.CurState);
 		Assert.True(ally.AttackingEnemy);
 		World.Frames(2);
+		Assert.Equal(0.5f, barracuda.indicator.value, 3);
+		ally.transform.position = barracuda.transform.position + Vector3.up * 4;
+		World.Frames(2);
 		Assert.Equal(0.25f, barracuda.indicator.value, 3);
 
 		World.Kill(barracuda);
@@ -111,6 +121,18 @@ public class JobTests
 		Assert.Equal(2, StaticData.PlayerLevel);
 		Assert.Equal("Level UP!", World.Text("HUD/Popup/Label"));
 		Assert.Equal("30", World.Text("HUD/Gold"));
+
+		// The dead enemy gives way to the next one the player strikes.
+		var sardine = World.Get<NPCBehaviour>("Sardine");
+		World.Frames(50);
+		World.Place(sardine.transform.position + back, sardine.transform.position);
+		World.Tap("AttackButton");
+		for (int i = 0; i < 60 && !sardine.Dead; i++)
+		{
+			ally.transform.position = sardine.transform.position + Vector3.up * 4;
+			World.Frames(1);
+		}
+		Assert.True(sardine.Dead);
 		World.NoErrors();
 	}
 
@@ -138,12 +160,15 @@ public class JobTests
 		World.Place(spring.transform.position + back, spring.transform.position);
 		Assert.Same(player.drink_spr, player.btn_eat_image.sprite);
 		World.Tap("EatButton");
-		Assert.Equal(60, World.Stat(StatType.water));
+		World.Tap("EatButton");
+		Assert.Equal(70, World.Stat(StatType.water));
 		Assert.True(spring.activeSelf);
 
 		Food food = null;
 		for (int i = 0; i < 100 && food == null; i++)
 		{
+			// Moving on sends the far creatures back, so new kinds spawn.
+			player.transform.position = new Vector3(i % 2 * 300, 90, 0);
 			World.Frames(50);
 			food = World.Find("Pool").GetComponentsInChildren<Food>().FirstOrDefault(f => !(f is NPCBehaviour));
 		}
@@ -245,6 +270,7 @@ public class JobTests
 
 		var shark = BotController.Instance.FindWithKey("Shark");
 		World.Kill(shark);
+		Assert.True(Sounder.Instance.IsPlaying("Die"));
 		float y = shark.transform.position.y;
 		World.Frames(160);
 		Assert.True(shark.transform.position.y > y);
@@ -266,6 +292,8 @@ public class JobTests
 		World.Frames(900);
 		Assert.Equal(5, spawned_at.Count);
 		Assert.All(spawned_at, d => Assert.InRange(d, 40, 95));
+		// Two fish in range, then plain food (null), a far shark and the scene's creatures.
+		Assert.Equal(4, World.Find("Radar").GetComponentsInChildren<Image>().Skip(2).Count(i => i.color.a > 0));
 
 		World.Player.transform.position = new Vector3(1000, 90, 1000);
 		World.Frames(600);
@@ -284,6 +312,9 @@ public class JobTests
 		World.Place(garden, garden + Vector3.forward);
 		var foods = World.Find("Pool").GetComponentsInChildren<Food>().Where(f => f.transform.position.y == 0).ToList();
 		Assert.Equal(3, foods.Count);
+		World.Place(foods[0].transform.position + back, foods[0].transform.position);
+		World.Tap("EatButton");
+		Assert.Equal(2, foods.Count(f => f.gameObject.activeSelf));
 		World.Place(garden + Vector3.up * 60, garden);
 		Assert.All(foods, f => Assert.False(f.gameObject.activeSelf));
 		World.NoErrors();
@@ -351,6 +382,7 @@ public class JobTests
 		Assert.Equal(level == 1 ? 2 : 1, StaticData.HigestLevel);
 		Assert.InRange(StaticData.GoldCurrent, World.Tasks.tasks[level].reward, World.Tasks.tasks[level].reward + 60);
 		Assert.Equal(StaticData.GoldCurrent, PlayerPrefs.GetInt("GoldCurrent"));
+		Assert.Equal(StaticData.GoldCurrent.ToString(), World.Text("HUD/Gold"));
 		Assert.Equal(level == 6 ? 1 : 0, World.Achievement(0));
 		Assert.Equal(level % 2 == 1 && level > 1 ? asked + 1 : asked, AppAdvisory.VSRATE.RateUsManager.asked);
 		World.NoErrors();
@@ -378,6 +410,7 @@ public class JobTests
 		Assert.Equal("50", World.Text("QuestReward/Reward"));
 		Assert.Equal("Hunt a fish", World.Text("QuestReward/Description"));
 		Assert.Equal(60, StaticData.GoldCurrent);
+		Assert.Equal("60", World.Text("HUD/Gold"));
 		Assert.Equal(0, Time.timeScale);
 		World.NoErrors();
 	}
@@ -399,6 +432,10 @@ public class JobTests
 		Assert.False(entries[8].openUI.activeSelf);
 		Assert.Equal("1 / 10", entries[8].closeUI.GetComponent<Text>().text);
 		Assert.Equal("Gourmet", entries[8].titleUI.text);
+
+		World.Main.Restart();
+		World.Frames(1);
+		Assert.Single(AchievementsDataManager.Instance.OnAchievementOpen.GetInvocationList());
 		World.NoErrors();
 	}
 
@@ -429,6 +466,16 @@ public class JobTests
 		var other = World.Get<Ally>("Dolphin2");
 		World.Place(other.transform.position + back, other.transform.position);
 		Assert.Equal("You must be at lest level 5 to get a new ally", World.Text("HUD/Popup/Label"));
+		StaticData.PlayerLevel = 5;
+		var spot = other.transform.position;
+		other.transform.position += Vector3.up * 50;
+		ally.transform.position = World.Player.position + Vector3.left * 3;
+		World.Frames(2);
+		other.transform.position = spot;
+		World.Frames(2);
+		World.Tap("AllyButton");
+		Assert.True(other.ally);
+		Assert.Equal(1, StaticData.ally_info.ChildCount);
 
 		World.Main.Restart();
 		World.Frames(2);
@@ -499,7 +546,8 @@ public class JobTests
 		Assert.Contains(World.Find("Radar").GetComponentsInChildren<Image>(), i => i.color == Color.red);
 		Assert.Same(World.Get<CullDistances>("Camera").distances, World.Get<Camera>("Camera").layerCullDistances);
 		Assert.Equal(2.45f, World.Find("Sign").transform.localScale.x, 2);
-		Assert.True(Vector3.Distance(World.Find("Dancer").transform.position, new Vector3(30, 85, -20)) > 0.01f);
+		World.Frames(250);
+		Assert.True(Vector3.Distance(World.Find("Dancer").transform.position, new Vector3(40, 85, -20)) < 0.1f);
 		var arrow = World.Find("Sign/Arrow").transform;
 		Assert.Equal(Vector3.zero, arrow.forward - (World.Find("Camera").transform.position - arrow.position).normalized);
 		World.NoErrors();
@@ -560,8 +608,7 @@ public class JobTests
 		World.Frames(160);
 		Assert.True(World.Find("WinScreen").activeSelf);
 		test.ClearAll();
-		Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
-		StaticData.Save();
+		Assert.Equal(0, PlayerPrefs.GetInt("GoldCurrent", -1));
 		typeof(MainConroller).GetMethod("Clear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(World.Main, null);
 		Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
 		World.NoErrors();

@@ -12,7 +12,7 @@ public class RuleTests
 	{
 		World.Start();
 		var info = StaticData.ally_info;
-		Assert.Equal(new[] { 1, 1, 3, 0 }, new[] { 1, 4, 12, 30 }.Select(level => { StaticData.PlayerLevel = level; return info.AllyCapacity; }));
+		Assert.Equal(new[] { 1, 1, 3, 7 }, new[] { 1, 4, 12, 30 }.Select(level => { StaticData.PlayerLevel = level; return info.AllyCapacity; }));
 		StaticData.PlayerLevel = 12;
 		Assert.Equal(15, info.NextAllyLevel);
 		info.Init(3, 2);
@@ -24,6 +24,9 @@ public class RuleTests
 		StaticData.AddExp(350);
 		Assert.Equal(2, StaticData.PlayerLevel);
 		Assert.Equal(250, StaticData.PlayerExp);
+		StaticData.PlayerLevel = 30;
+		StaticData.AddExp(5000);
+		Assert.Equal(30, StaticData.PlayerLevel);
 
 		StaticData.StatLevels[StatType.energy] = 2;
 		StaticData.StatLevels[StatType.attack] = 5;
@@ -318,7 +321,6 @@ public class RuleTests
 		Assert.True(World.Find("SaveGroup").activeSelf);
 		Assert.False(World.Find("Battle").activeSelf || World.Find("Calf").activeSelf);
 		Assert.Null(soal.GetCenterInReachMission(3));
-		World.Frames(2);
 		Assert.Equal("ReefShark1", soal.FindInMissiongOjectsNPCWithKey("Shark").name);
 		Assert.Null(soal.FindInMissiongOjectsNPCWithKey("Turtle"));
 	}

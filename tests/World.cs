@@ -9,15 +9,17 @@ using Xunit;
 
 static class World
 {
-	// Fresh progress (prefs set first by the test, if any), then the scene at mission level.
+	// Fresh progress (prefs set first by the test, if any), then the scene at mission level (a
+	// level other than 0 overrides the stored one).
 	public static void Start(int level = 0, System.Action prefs = null)
 	{
 		EngineHost.Reset();
 		EngineHost.log = null;
 		UnityEngine.Random.InitState(1);
 		typeof(StaticData).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		StaticData.MissionLevel = level;
 		prefs?.Invoke();
+		StaticData.Init();
+		if (level != 0) StaticData.MissionLevel = level;
 		EngineHost.RegisterScene("Game", GameScene.Build);
 		EngineHost.LoadScene("Game");
 	}

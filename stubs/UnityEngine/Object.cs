@@ -59,7 +59,7 @@ namespace UnityEngine
 
 		static void MarkDestroyed(Object obj)
 		{
-			if (obj is MonoBehaviour mb) MonoBehaviour.all.Remove(mb);
+			if (obj is MonoBehaviour mb && MonoBehaviour.all.Remove(mb) && mb.awoken) mb.Send("OnDestroy");
 			var go = obj as GameObject;
 			if (!(go is null)) GameObject.all.Remove(go);
 			obj.destroyed = true;
