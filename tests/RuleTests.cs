@@ -116,7 +116,7 @@ public class RuleTests
 	{
 		World.Start();
 		var tasks = World.Tasks;
-		Assert.Equal(new[] { 0, 100, 200, 300, 400, 500, 550, 600 }, tasks.tasks.Select(t => t.reward));
+		Assert.Equal(new[] { 0, 100, 200, 300, 400, 500, 550, 600 }, tasks.tasks.Take(8).Select(t => t.reward));
 		Assert.Same(World.Find("ReefCenter").transform, tasks.tasks[2].point);
 		Assert.Same(World.Find("Mother").transform, tasks.tasks[4].point);
 
@@ -134,6 +134,29 @@ public class RuleTests
 
 		tasks.Mission = new TextAsset("Swim,1,Point1");
 		Assert.Throws<System.ArgumentException>(() => tasks.ParseMissions());
+	}
+
+	[Fact]
+	public void Missions_run_to_the_last_level_and_open_their_achievements()
+	{
+		World.Start(0, () =>
+		{
+			PlayerPrefs.SetInt("GoldCurrent", 0);
+			PlayerPrefs.SetInt("PlayerLevel", 1);
+			PlayerPrefs.SetInt("HigestLevel", 14);
+			PlayerPrefs.SetInt("MissionLevel", 14);
+		});
+		Assert.Equal(StaticData.MaxLevel + 1, World.Tasks.tasks.Count);
+		World.Tasks.CompleteMission();
+		World.Frames(160);
+		Assert.Equal(1, World.Achievement(1));
+
+		World.Start(11);
+		Assert.Same(World.Find("Point11").transform, World.Tasks.current_task.point);
+		Assert.Equal(20, World.Tasks.current_task.radius);
+		World.Start(StaticData.MaxLevel);
+		Assert.Equal("Eat 7 fish", World.Text("Mission/Description"));
+		World.NoErrors();
 	}
 
 	[Fact]
