@@ -92,18 +92,27 @@ public static class Program
 		Console.WriteLine("? no " + target + " takes " + args.Length + " such arguments");
 	}
 
-	// The screen: every active text, then the player and the mission.
+	// The screen: every active text, the bars, the octopus's colour, the eat button, the target mark
+	// and what lives within 100 units, then the player and the mission.
 	static void Status()
 	{
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.text != ""))
 			Console.WriteLine("  " + Path(text.transform) + ": " + text.text.Replace("\n", " "));
 		var player = PlayerController.Instance;
+		Console.WriteLine("bars: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Indicator>()
+			.Select(i => string.Format(CultureInfo.InvariantCulture, "{0} {1:F2}{2}", i.name, i.fill.fillAmount, i.Panic ? " panic" : ""))) + "; colour " + player.octopusColorChanger.CurState);
+		if (player.btn_eat_image.gameObject.activeInHierarchy) Console.WriteLine("eat button: " + player.btn_eat_image.sprite.name);
+		var mark = MainConroller.Instance.task_controller.targetMark;
+		if (mark.activeInHierarchy) Console.WriteLine("target mark: " + mark.transform.position);
+		foreach (var food in UnityEngine.Object.FindObjectsOfType<Food>().Where(f => Vector3.Distance(f.transform.position, player.position) < 100))
+			Console.WriteLine("  " + food.name + " " + food.transform.position + (food is NPCBehaviour npc
+				? (npc.Dead ? " dead" : " " + npc.state) + string.Format(CultureInfo.InvariantCulture, " health {0:F2}", npc.indicator.value) : ""));
 		Console.WriteLine(string.Format("player: health {0}/{1} energy {2}/{3} hunger {4}/{5} oxygen {6}/{7} position {8} heading {9:F0}",
 			player.Stats[StatType.health], player.Stats.GetMaxValue(StatType.health), player.Stats[StatType.energy], player.Stats.GetMaxValue(StatType.energy),
 			player.Stats[StatType.hunger], player.Stats.GetMaxValue(StatType.hunger), player.Stats[StatType.water], player.Stats.GetMaxValue(StatType.water),
 			player.position, player.transform.eulerAngles.y));
-		Console.WriteLine(string.Format("gold {0} level {1} exp {2}/{3}{4}", StaticData.GoldCurrent, StaticData.PlayerLevel, StaticData.PlayerExp,
-			StaticData.ExpToNewLvl[StaticData.PlayerLevel - 1], Time.timeScale == 0 ? " (paused)" : ""));
+		Console.WriteLine(string.Format("gold {0} level {1} exp {2}{3}{4}", StaticData.GoldCurrent, StaticData.PlayerLevel, StaticData.PlayerExp,
+			StaticData.PlayerLevel <= StaticData.ExpToNewLvl.Length ? "/" + StaticData.ExpToNewLvl[StaticData.PlayerLevel - 1] : " (top level)", Time.timeScale == 0 ? " (paused)" : ""));
 		Task task = MainConroller.Instance.task_controller.current_task;
 		Console.WriteLine(string.Format("mission {0}: {1} ({2}, {3} to go)", StaticData.MissionLevel, task.description, task.action_req, task.TotalReq));
 	}

@@ -62,7 +62,7 @@ public class JobTests
 	{
 		World.Start();
 		var player = World.Player;
-		player.transform.position = new Vector3(0, 98, 0);
+		player.transform.position = new Vector3(0, 100, 0);
 		World.Tap("JumpButton");
 		Assert.Equal(80, World.Stat(StatType.energy));
 		Assert.False(player.jump_button.isReady);
@@ -92,6 +92,7 @@ public class JobTests
 		}
 		Assert.Equal(ColorChanger.State.Normal, player.octopusColorChanger.CurState);
 		Assert.True(player.jump_button.isReady && player.hide_button.isReady);
+		Assert.False(World.Find("LoseScreen").activeSelf);
 		World.NoErrors();
 	}
 
@@ -207,9 +208,7 @@ public class JobTests
 	public void Death_opens_the_lose_screen_and_the_scene_buttons_load_scenes()
 	{
 		World.Start();
-		World.Player.transform.position = new Vector3(0, 100, 0);
-		World.Tap("JumpButton");
-		World.Frames(180);
+		World.Player.TakeDamege(100);
 		Assert.True(World.Find("LoseScreen").activeSelf);
 		Assert.Equal(0, Time.timeScale);
 		Assert.False(World.Find("Stick").activeSelf);
@@ -217,7 +216,7 @@ public class JobTests
 		Assert.Equal(1, World.Achievement(5));
 
 		var old = World.Main;
-		old.Restart();
+		World.Tap("RestartButton");
 		World.Frames(1);
 		Assert.NotSame(old, World.Main);
 		Assert.Equal(1, Time.timeScale);
@@ -385,6 +384,9 @@ public class JobTests
 		Assert.Equal(StaticData.GoldCurrent.ToString(), World.Text("HUD/Gold"));
 		Assert.Equal(level == 6 ? 1 : 0, World.Achievement(0));
 		Assert.Equal(level % 2 == 1 && level > 1 ? asked + 1 : asked, AppAdvisory.VSRATE.RateUsManager.asked);
+		World.Tap("NextButton");
+		World.Frames(1);
+		Assert.Equal(level + 1, StaticData.MissionLevel);
 		World.NoErrors();
 	}
 
@@ -412,6 +414,9 @@ public class JobTests
 		Assert.Equal(60, StaticData.GoldCurrent);
 		Assert.Equal("60", World.Text("HUD/Gold"));
 		Assert.Equal(0, Time.timeScale);
+		World.Tap("ContinueButton");
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(World.Find("QuestReward").activeSelf);
 		World.NoErrors();
 	}
 

@@ -153,6 +153,8 @@ public class RuleTests
 
 		World.Start(11);
 		Assert.Same(World.Find("Point11").transform, World.Tasks.current_task.point);
+		Assert.Same(World.Tasks.current_task.point, World.Tasks.targetMark.transform.parent);
+		Assert.True(World.Tasks.targetMark.activeInHierarchy);
 		Assert.Equal(20, World.Tasks.current_task.radius);
 		World.Start(StaticData.MaxLevel);
 		Assert.Equal("Eat 7 fish", World.Text("Mission/Description"));
