@@ -26,6 +26,8 @@ public class SetObjActiveOnLevel : MonoBehaviour
 
 	void Awake()
 	{
+		// The stored mission may not be loaded yet, since MainConroller.Awake can run later.
+		StaticData.Init();
 		foreach (var level in levels)
 			foreach (var obj in level.objects)
 			{

@@ -13,7 +13,7 @@ public class JobTests
 	{
 		World.Start(0, () =>
 		{
-			PlayerPrefs.SetInt("MissionLevel", 3);
+			PlayerPrefs.SetInt("MissionLevel", 5);
 			PlayerPrefs.SetInt("GoldCurrent", 500);
 			PlayerPrefs.SetInt("PlayerLevel", 2);
 			PlayerPrefs.SetInt("TutorialCompleted", 0);
@@ -21,7 +21,8 @@ public class JobTests
 
 		Assert.Equal("500", World.Text("HUD/Gold"));
 		Assert.Equal("2", World.Text("HUD/Level"));
-		Assert.Equal("Kill a shark", World.Text("Mission/Description"));
+		Assert.Equal("Save the reef: kill 2 sharks", World.Text("Mission/Description"));
+		Assert.True(World.Find("SaveGroup").activeSelf);
 		Assert.Equal(1, MIBEVO_Show.Instance.asked);
 		Assert.False(MIBEVO_Show.Instance.show_on_timer);
 		Assert.True(World.Find("Tutorial").activeSelf);

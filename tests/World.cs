@@ -17,9 +17,13 @@ static class World
 		EngineHost.log = null;
 		UnityEngine.Random.InitState(1);
 		typeof(StaticData).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		StaticData.MissionLevel = 0;
 		prefs?.Invoke();
-		StaticData.Init();
-		if (level != 0) StaticData.MissionLevel = level;
+		if (level != 0)
+		{
+			StaticData.Init();
+			StaticData.MissionLevel = level;
+		}
 		EngineHost.RegisterScene("Game", GameScene.Build);
 		EngineHost.LoadScene("Game");
 	}
