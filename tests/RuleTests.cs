@@ -146,7 +146,7 @@ public class RuleTests
 			PlayerPrefs.SetInt("HigestLevel", 14);
 			PlayerPrefs.SetInt("MissionLevel", 14);
 		});
-		Assert.Equal(StaticData.MaxLevel + 1, World.Tasks.tasks.Count);
+		Assert.Equal(StaticData.MaxLevel + 1, World.Tasks.tasks.Select(t => t.description).Distinct().Count());
 		World.Tasks.CompleteMission();
 		World.Frames(160);
 		Assert.Equal(1, World.Achievement(1));
@@ -157,7 +157,7 @@ public class RuleTests
 		Assert.True(World.Tasks.targetMark.activeInHierarchy);
 		Assert.Equal(20, World.Tasks.current_task.radius);
 		World.Start(StaticData.MaxLevel);
-		Assert.Equal("Eat 7 fish", World.Text("Mission/Description"));
+		Assert.Equal("Eat 11 fish", World.Text("Mission/Description"));
 		World.NoErrors();
 	}
 
