@@ -45,8 +45,9 @@ public class SpawnZone : MonoBehaviour {
 		item.transform.position = position;
 		objects_spawned.Add(item);
 		// Pooled items come back, so the handler is added once per item.
-		item.GetComponent<Food>().OnEat -= Eated;
-		item.GetComponent<Food>().OnEat += Eated;
+		var food = item.GetComponent<Food>();
+		food.OnEat -= Eated;
+		food.OnEat += Eated;
 	}
 
 	// Only single food raises OnEat; it is used up.

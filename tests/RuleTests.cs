@@ -139,13 +139,7 @@ public class RuleTests
 	[Fact]
 	public void Missions_run_to_the_last_level_and_open_their_achievements()
 	{
-		World.Start(0, () =>
-		{
-			PlayerPrefs.SetInt("GoldCurrent", 0);
-			PlayerPrefs.SetInt("PlayerLevel", 1);
-			PlayerPrefs.SetInt("HigestLevel", 14);
-			PlayerPrefs.SetInt("MissionLevel", 14);
-		});
+		World.Start(14);
 		Assert.Equal(StaticData.MaxLevel + 1, World.Tasks.tasks.Select(t => t.description).Distinct().Count());
 		World.Tasks.CompleteMission();
 		World.Frames(160);
