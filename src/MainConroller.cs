@@ -161,8 +161,8 @@ public class MainConroller : MonoBehaviour {
             win_screen.Show(task_controller.Current_task.reward);
 
             // The highest reached level advances only when replaying the frontier mission, not an
-            // earlier one.
-            if (StaticData.MissionLevel == StaticData.HigestLevel)
+            // earlier one, and never past the last mission.
+            if (StaticData.MissionLevel == StaticData.HigestLevel && StaticData.HigestLevel < StaticData.MaxLevel)
             {
                 StaticData.HigestLevel++;
             }
@@ -264,7 +264,8 @@ public class MainConroller : MonoBehaviour {
     public void NextLevel()
     {
         Play(false);
-        StaticData.MissionLevel++;
+        if (StaticData.MissionLevel < StaticData.MaxLevel)
+            StaticData.MissionLevel++;
         StaticData.Save();
         SceneManager.LoadScene("Game");
     }

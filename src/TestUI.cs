@@ -51,6 +51,7 @@ public class TestUI : MonoBehaviour
 	{
 		PlayerPrefs.DeleteAll();
 		StaticData.LoadDefault();
+		MainConroller.Instance.gold.text = StaticData.GoldCurrent.ToString();
 	}
 
 }

@@ -615,6 +615,7 @@ public class JobTests
 		Assert.True(World.Find("WinScreen").activeSelf);
 		test.ClearAll();
 		Assert.Equal(0, PlayerPrefs.GetInt("GoldCurrent", -1));
+		Assert.Equal("0", World.Text("HUD/Gold"));
 		typeof(MainConroller).GetMethod("Clear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(World.Main, null);
 		Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
 		World.NoErrors();

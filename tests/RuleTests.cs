@@ -151,6 +151,13 @@ public class RuleTests
 		Assert.True(World.Tasks.targetMark.activeInHierarchy);
 		Assert.Equal(20, World.Tasks.current_task.radius);
 		World.Start(StaticData.MaxLevel);
+		StaticData.HigestLevel = StaticData.MaxLevel;
+		World.Tasks.CompleteMission();
+		World.Frames(160);
+		World.Tap("NextButton");
+		World.Frames(1);
+		Assert.Equal(StaticData.MaxLevel, StaticData.HigestLevel);
+		Assert.Equal(StaticData.MaxLevel, PlayerPrefs.GetInt("MissionLevel"));
 		Assert.Equal("Eat 11 fish", World.Text("Mission/Description"));
 		World.NoErrors();
 	}
