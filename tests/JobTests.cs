@@ -505,6 +505,10 @@ public class JobTests
 		World.Player.statBox.Show();
 		Assert.Equal("Level: 2", World.Text("Statistic/Level"));
 		Assert.Equal("Health: 130", World.Text("Statistic/Health"));
+		World.Find("Experience").SetActive(false);
+		StaticData.PlayerLevel = 30;
+		World.Find("Experience").SetActive(true);
+		Assert.Equal("50/2900", World.Text("Experience/Text"));
 
 		World.Start();
 		Assert.Equal(0, StaticData.GoldCurrent);

@@ -165,6 +165,7 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0, 1); }
 		public static float Min(params float[] values) { return values.Length == 0 ? 0 : values.Min(); }
+		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Abs(float value) { return MathF.Abs(value); }
 		public static float Sqrt(float value) { return MathF.Sqrt(value); }
 	}
