@@ -21,7 +21,8 @@ public class ExperienceBox : MonoBehaviour
     private void Show()
     {
         // The table is indexed from zero while levels start at one, so level 1 reads entry 0; the
-        // top level, past the table's end, reads its last entry. A level of 0 would index out of range.
+        // top level, past the table's end, reads its last entry. A level of 0 would index out of
+        // range.
         int maxExp = StaticData.ExpToNewLvl[Mathf.Min(StaticData.PlayerLevel, StaticData.ExpToNewLvl.Length)-1];
         int exp = StaticData.PlayerExp;
         expText.text = exp + "/" + maxExp;
