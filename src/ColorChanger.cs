@@ -52,7 +52,9 @@ public class ColorChanger : MonoBehaviour
 
     public void BlockStateForTime(State state, float time, State nextState = State.Normal)
     {
-        // Set before blocking so this state applies at once.
+        // Unblocked and set before blocking again, so this state applies at once, even during an
+        // earlier block.
+        stateIsBlocked = false;
         SetState(state);
         stateIsBlocked = true;
         stateForChange = nextState;

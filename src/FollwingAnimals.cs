@@ -138,9 +138,9 @@ public class FollwingAnimals : MonoBehaviour
     }
     IEnumerator cr_Check()
     {
-        // Waits until the squared distance falls within (speed/rotation)^2 + 1; speed 8 and
-        // rotation 2 give a threshold of 17, about 4.1 units.
-        while (Vector3.SqrMagnitude(target.position - transform.position) > move_speed / rotation_speed * (move_speed / rotation_speed) + 1)
+        // Waits while the player holds it (rotation 0) and until the squared distance falls within
+        // (speed/rotation)^2 + 1; speed 8 and rotation 2 give a threshold of 17, about 4.1 units.
+        while (rotation_speed == 0 || Vector3.SqrMagnitude(target.position - transform.position) > move_speed / rotation_speed * (move_speed / rotation_speed) + 1)
         {
             Debug.Log("Checking");
             yield return null;

@@ -24,10 +24,10 @@ public class InGamePopup : MonoBehaviour {
         // A ttl of 0 means use the default TTL.
         special_ttl = ttl == 0 ? TTL : ttl;
 
+        gameObject.SetActive(true);
         StartCoroutine("cr_Flash");
 
         text.GetComponent<Renderer>().sortingOrder = 10;
-        gameObject.SetActive(true);
 
     }
 

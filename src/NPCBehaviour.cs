@@ -127,8 +127,9 @@ public class NPCBehaviour : Food
 		}
 
 		// Stops any coroutines still running so that a repeated Init does not leave two
-		// range-check loops alive.
+		// range-check loops alive; a lunge that they cut short is ended too.
 		StopAllCoroutines ();
+		inSpecialDash = false;
         StartCoroutine("cr_CheckRange");
 
         SetState(States.Idle);
@@ -550,7 +551,8 @@ public class NPCBehaviour : Food
         {
             Sounder.Instance.Play(attack_snd);
         }
-        // Reports progress to the battle once this hit has brought the enemy to zero hp.
+        // Reports progress to the battle while the enemy is at zero hp after this hit, also when
+        // another creature killed it, so that this one takes the next live enemy.
         if(target.GetComponentInParent<NPCBehaviour>().hp <= 0)
         {
             curBattle.battleProgress(this, battleSide);

@@ -488,7 +488,7 @@ public class PlayerController : MonoBehaviour
 
 	private void SetMotionAnimation()
 	{
-		if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Attack") || !anim.GetCurrentAnimatorStateInfo(0).IsName("Eat"))
+		if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Attack") && !anim.GetCurrentAnimatorStateInfo(0).IsName("Eat"))
 			anim.SetTrigger("Move");
 	}
 

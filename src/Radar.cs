@@ -63,7 +63,7 @@ public class Radar : MonoBehaviour
             }
             
         }
-        if (questNPCes == null || questNPCes.Count == 0)
+        if (questNPCes == null)
         {
             return;
         }
@@ -79,6 +79,9 @@ public class Radar : MonoBehaviour
         int h = 2;
         foreach (NPCBehaviour npc in npces.ToList())
         {
+            // Creatures past the last blip image are not shown.
+            if (h >= radarObjects.Length)
+                break;
             if (npc == null)
                 continue;
             Vector3 velocityDif = npc.transform.position - playerTransform.transform.position;
@@ -116,6 +119,8 @@ public class Radar : MonoBehaviour
         {
             foreach (Transform npc in AddedNpc.ToList())
             {
+                if (h >= radarObjects.Length)
+                    break;
                 Vector3 velocityDif = npc.position - playerTransform.transform.position;
                 if (velocityDif.sqrMagnitude < 4950f)
                 {

@@ -80,11 +80,10 @@ public class Task
 
     public Task Copy()
     {
-        // Shallow copy: the list is new but it holds the same pair objects, and isQuest is not
-        // copied.
+        // Shallow copy: the list is new but it holds the same pair objects.
         List<TaskKeyValuePair> newList = new List<TaskKeyValuePair>(task_keys_values);
                                                                 
-        return new Task() { task_keys_values = newList, action_req = action_req, radius = radius, point = point,description = description, reward = reward};
+        return new Task() { task_keys_values = newList, action_req = action_req, radius = radius, point = point,description = description, reward = reward, isQuest = isQuest};
     }
     public int TotalReq
     {

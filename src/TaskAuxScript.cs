@@ -29,6 +29,7 @@ public class TaskAuxScript : MonoBehaviour {
             transform.position = positions[id].position;
             GetComponent<SphereCollider>().radius = radiuses[id];
             correct_zone = false;
+            arrow.gameObject.SetActive(true);
         }
     }
 
@@ -63,14 +64,15 @@ public class TaskAuxScript : MonoBehaviour {
     
 	/// <summary>
 	/// Unlike SetMission, this leaves ID and the arrow unchanged and enables the trigger even when
-	/// the radius is 0.
+	/// the radius is 0; a mission without a position leaves the trigger where it is.
 	/// </summary>
 	public void DebugActivateTask(int id ){
 		print(string.Format("ID: {0}, Position: {1}, Radius: {2}, Special: {3}",
 		                    id, radiuses[id] == 0?"-":positions[id].position.ToString(), 
 		                    radiuses[id] == 0?"-":radiuses[id].ToString(), special_names[id]));
         GetComponent<SphereCollider>().enabled = true;
-        transform.position = positions[id].position;
+        if (positions[id] != null)
+            transform.position = positions[id].position;
         GetComponent<SphereCollider>().radius = radiuses[id];
         correct_zone = false;
     }

@@ -194,8 +194,7 @@ public class TaskController : MonoBehaviour {
                                     bot.GetComponent<Rigidbody>().isKinematic = true;
                                 }
 
-                                // bot is dereferenced here without the null check used just above.
-                                if (bot.isQuest)
+                                if (bot && bot.isQuest)
                                 {
                                     kvp.value--;
                                     Progress();
@@ -255,15 +254,15 @@ public class TaskController : MonoBehaviour {
         }
 
         /// <summary>
-        /// Accepts a quest Task object as is, with no Copy, so progress changes the counters of the
-        /// stored quest itself.
+        /// Works on a Copy of the quest, so the stored quest keeps its point; the Copy shares the
+        /// pair objects, so progress still changes the counters of the stored quest itself.
         /// </summary>
         public void SetTask(Task task)
         {
             foreach (GameObject q in questMarks)
                 q.SetActive(false);
 
-            current_task = task;
+            current_task = task.Copy();
             // Snapshot of the starting total; Progress shows done as total_req minus the remaining
             // TotalReq.
             total_req = current_task.TotalReq;
@@ -366,8 +365,8 @@ public class TaskController : MonoBehaviour {
                 GetComponent<SphereCollider>().radius = current_task.radius;
                 transform.position = current_task.point.position;
 
-                // Started by name on every SetTask call without stopping earlier runs, so several
-                // loops can run at once.
+                // Started by name after stopping an earlier run, so only one loop follows the point.
+                StopCoroutine("cr_FollowDestination");
                 StartCoroutine("cr_FollowDestination");
                 arrow.gameObject.SetActive(true);
             }
@@ -473,6 +472,7 @@ public class TaskController : MonoBehaviour {
                 GetComponent<SphereCollider>().radius = current_task.radius;                          
                 transform.position = current_task.point.position;
 
+                StopCoroutine("cr_FollowDestination");
                 StartCoroutine("cr_FollowDestination");
                 arrow.gameObject.SetActive(true);
             }
@@ -634,7 +634,7 @@ public class TaskController : MonoBehaviour {
 
             foreach(string str in delitedString)
             {
-                if (string.IsNullOrEmpty(str))
+                if (string.IsNullOrWhiteSpace(str))
                     continue;
 
                 string[] delitedTargetLine = str.Split(',');
@@ -654,9 +654,8 @@ public class TaskController : MonoBehaviour {
 
                 point = MP[match_str];
 
-                // IndexOf finds the first identical line, so duplicate lines share the same index
-                // in this check.
-                if ((Array.IndexOf(delitedString, str) + 1) == 2)
+                // The second mission starts under water.
+                if (x == 2)
                     point = GameObject.Find("UnderWaterPoint").transform;
 
                 match_str = Regex.Match(delitedTargetLine[1], @"[A-Z,a-z]+").Value;
@@ -697,11 +696,12 @@ public class TaskController : MonoBehaviour {
             string dirtyText = Mission.text;
 
             List<string> delitedDrityText = dirtyText.Split('\n').ToList<string>();
+            int index = -1;
 
             foreach (string line in delitedDrityText)
             {
                 string description = line;
-                int index = delitedDrityText.IndexOf(line);
+                index++;
 
                 // Line i is written to tasks[i], so the first description line goes to the
                 // survival slot 0 and the file needs no more lines than tasks has.

@@ -6,7 +6,7 @@ public class TestUI : MonoBehaviour
 	public void SetSpecificQuestById(InputField input)
 	{
 		int id = 0;
-		if (int.TryParse (input.text, out id))
+		if (int.TryParse (input.text, out id) && id >= 0 && id < MainConroller.Instance.task_controller.quests.Count)
 			MainConroller.Instance.task_controller.closeActiveQuestGiver.quest = MainConroller.Instance.task_controller.quests [id];
 	}
 

@@ -166,14 +166,7 @@ public class JobTests
 		Assert.Equal(70, World.Stat(StatType.water));
 		Assert.True(spring.activeSelf);
 
-		Food food = null;
-		for (int i = 0; i < 100 && food == null; i++)
-		{
-			// Moving on sends the far creatures back, so new kinds spawn.
-			player.transform.position = new Vector3(i % 2 * 300, 90, 0);
-			World.Frames(50);
-			food = World.Find("Pool").GetComponentsInChildren<Food>().FirstOrDefault(f => !(f is NPCBehaviour));
-		}
+		Food food = World.SpawnedFood();
 		World.Place(food.transform.position + back, food.transform.position);
 		World.Tap("EatButton");
 		Assert.False(food.gameObject.activeSelf);
@@ -406,6 +399,7 @@ public class JobTests
 
 		World.Tap("GetQuestButton");
 		Assert.True(World.Tasks.current_task.isQuest);
+		Assert.Null(World.Tasks.closeActiveQuestGiver.quest.point);
 		Assert.False(World.Find("QuestPanel").activeSelf);
 		World.Kill(World.Tasks.current_task.point.GetComponent<NPCBehaviour>());
 		World.Frames(160);
@@ -560,6 +554,17 @@ public class JobTests
 		Assert.True(Vector3.Distance(World.Find("Dancer").transform.position, new Vector3(40, 85, -20)) < 0.1f);
 		var arrow = World.Find("Sign/Arrow").transform;
 		Assert.Equal(Vector3.zero, arrow.forward - (World.Find("Camera").transform.position - arrow.position).normalized);
+
+		// No creature at the start: the radar still shows the spawned ones, more than it has blips.
+		World.Start();
+		Object.DestroyImmediate(World.Find("Sardine"));
+		Object.DestroyImmediate(World.Find("Barracuda"));
+		for (int i = 0; i < 15; i++)
+		{
+			EngineHost.PressKey(KeyCode.C);
+			World.Frames(1);
+		}
+		Assert.Contains(World.Find("Radar").GetComponentsInChildren<Image>(), i => i.color == Color.green);
 		World.NoErrors();
 	}
 
@@ -601,7 +606,10 @@ public class JobTests
 		Assert.Equal(12, EngineHost.Lines.Count);
 
 		var aux = Object.FindObjectOfType<TaskAuxScript>();
+		aux.SetMission(0);
+		Assert.False(aux.arrow.gameObject.activeSelf);
 		aux.SetMission(1);
+		Assert.True(aux.arrow.gameObject.activeSelf);
 		World.Place(World.Find("Mother").transform.position + Vector3.back * 10, World.Find("Mother").transform.position);
 		Assert.True(aux.correct_zone);
 		var points = Object.FindObjectOfType<MissionaPoints>();

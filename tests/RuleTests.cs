@@ -88,6 +88,13 @@ public class RuleTests
 		World.Kill(World.Get<NPCBehaviour>("ReefShark1"));
 		Assert.Equal(1, World.Tasks.current_task.TotalReq);
 		Assert.Equal("ReefShark2", World.Tasks.current_task.point.name);
+
+		World.Start(6);
+		var food = World.SpawnedFood();
+		food.task_keys = new[] { "Turtle" };
+		World.Place(food.transform.position + Vector3.back * 6, food.transform.position);
+		World.Tap("EatButton");
+		Assert.Equal(1, World.Tasks.current_task.TotalReq);
 		World.NoErrors();
 	}
 

@@ -63,6 +63,20 @@ static class World
 		}
 	}
 
+	// Moves the player to and fro until the creature spawner has put out a plain food.
+	public static Food SpawnedFood()
+	{
+		Food food = null;
+		for (int i = 0; i < 100 && food == null; i++)
+		{
+			// Moving on sends the far creatures back, so new kinds spawn.
+			Player.transform.position = new Vector3(i % 2 * 300, 90, 0);
+			Frames(50);
+			food = Find("Pool").GetComponentsInChildren<Food>().FirstOrDefault(f => !(f is NPCBehaviour));
+		}
+		return food;
+	}
+
 	public static int Achievement(int id)
 	{
 		return PlayerPrefs.GetInt("Ach." + AchievementsDataManager.Instance.constData.achievements[id].title);
