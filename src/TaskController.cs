@@ -654,7 +654,7 @@ public class TaskController : MonoBehaviour {
 
                 point = MP[match_str];
 
-                // The second mission starts under water.
+                // The second mission's point is the UnderWaterPoint.
                 if (x == 2)
                     point = GameObject.Find("UnderWaterPoint").transform;
 
