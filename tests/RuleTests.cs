@@ -90,6 +90,9 @@ public class RuleTests
 		Assert.Equal("ReefShark2", World.Tasks.current_task.point.name);
 
 		World.Start(6);
+		var mussel = World.Find("Mussel").transform.position;
+		World.Place(mussel + Vector3.back * 6, mussel);
+		World.Tap("EatButton");
 		var food = World.SpawnedFood();
 		food.task_keys = new[] { "Turtle" };
 		World.Place(food.transform.position + Vector3.back * 6, food.transform.position);
