@@ -61,7 +61,7 @@ public class AchievementsDataManager : Singleton<AchievementsDataManager>
   /// </summary>
   public bool GetAchievementState(int id)
   {
-    return PlayerPrefs.GetInt("Ach." + constData.achievements[id].title, 0) >= constData.achievements[id].maxCounter ? true : false;
+    return PlayerPrefs.GetInt("Ach." + constData.achievements[id].title, 0) >= constData.achievements[id].maxCounter;
   }
 
   /// <summary>

@@ -211,7 +211,6 @@ public class BotController : MonoBehaviour
       all_inited_npc.Add(node);
       if (food is NPCBehaviour)
       {
-        npc = (NPCBehaviour)food;
         npc.OnDestroy += OnNPCDestroy;
         npc.OnDeath += OnNPCDie;
       }

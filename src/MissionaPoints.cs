@@ -13,7 +13,7 @@ public class MissionaPoints : MonoBehaviour
   {
     get
     {
-      if (!_instance) { _instance = FindObjectOfType<MissionaPoints>() as MissionaPoints; }
+      if (!_instance) { _instance = FindObjectOfType<MissionaPoints>(); }
       return _instance;
     }
   }

@@ -503,7 +503,7 @@ public class PlayerController : MonoBehaviour
 
 		float torque_sign = joystic_value.y;
 		float height_sign = 0;
-		float koefficient = Mathf.Clamp((float)stats[StatType.energy] / (float)stats.GetMaxValue(StatType.energy), 0.3f, 1);
+		float koefficient = Mathf.Clamp((float)stats[StatType.energy] / stats.GetMaxValue(StatType.energy), 0.3f, 1);
 		// This overrides the energy factor, so low energy never slows movement.
 		koefficient = 1;
 		motion_speed = 0;
@@ -609,7 +609,7 @@ public class PlayerController : MonoBehaviour
 	{
 		// Attack has no bar in the indicators map, so the lookup would throw.
 		if (type == StatType.attack) return;
-		indicators[type].Value = (float)val / (float)stats.GetMaxValue(type);
+		indicators[type].Value = (float)val / stats.GetMaxValue(type);
 	}
 
 	#endregion
