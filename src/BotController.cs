@@ -127,7 +127,7 @@ public class BotController : MonoBehaviour
   public NPCBehaviour FindWithKey(string key, bool DoNotDestroy = false)
   {
     // Prefers an existing live creature of this key nearest the player, otherwise spawns one.
-    NPCBehaviour npc = GetNPCWithNeededKey(key).Find(NPC=>isMinDistanceWithPlayer(NPC, key) == true);
+    NPCBehaviour npc = GetNPCWithNeededKey(key).Find(NPC=>isMinDistanceWithPlayer(NPC, key));
     if(npc == null){
       npc =Spawn(key, DoNotDestroy);
     }
@@ -137,10 +137,8 @@ public class BotController : MonoBehaviour
 
   private bool isMinDistanceWithPlayer(NPCBehaviour npc, string key)
   {
-    bool IsMinDistance = false;
     // Only protected creatures are measured; with none, Mathf.Min of an empty array returns 0.
     List<float> list = new List<float>();
-    int i = 0;
     List<NPCBehaviour> MatchingList = GetNPCWithNeededKey(key);
     foreach (NPCBehaviour _npc in MatchingList)
     {
@@ -152,9 +150,7 @@ public class BotController : MonoBehaviour
     
     float minDist = Mathf.Min(list.ToArray());
     // Exact float equality, so it matches only the very creature at the minimum distance.
-    IsMinDistance = minDist == Vector3.Distance(npc.transform.position, player.position);
-
-    return IsMinDistance;
+    return minDist == Vector3.Distance(npc.transform.position, player.position);
   }
 
   public NPCBehaviour Spawn(string key, bool DoNotdestroy = false)

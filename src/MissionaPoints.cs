@@ -32,10 +32,9 @@ public class MissionaPoints : MonoBehaviour
     for (int i = 0; i < transform.childCount; i++)
     {
       var child = transform.GetChild(i);
-      var key = string.Empty;
       // Key is the first run of digits in the child's name; two children with the same digits make
       // Add throw, and a name with no digits gives an empty key.
-      key = Regex.Match(child.name, "[0-9]+").Value;
+      var key = Regex.Match(child.name, "[0-9]+").Value;
       Points.Add(key, child);
       points.Add(child);
     }

@@ -321,8 +321,7 @@ public class PlayerController : MonoBehaviour
 
 		if (target == null) return;
 
-		float dmg = damage;
-		target.TakeDamage(dmg);
+		target.TakeDamage(damage);
 
 		octopusColorChanger.BlockStateForTime(ColorChanger.State.Rage, attack_cd * 2);
 		if (OnAttackEnemy != null)

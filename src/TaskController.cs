@@ -333,9 +333,7 @@ public class TaskController : MonoBehaviour {
                         // clone root.
                         if (npc.task_keys[0] == current_task.task_keys_values[0].task_key)
                         {
-                            Transform next = npc.trans;
-
-                            Current_task.point = next.transform;
+                            Current_task.point = npc.trans;
                             Current_task.radius = 5;
 
                             break;
@@ -428,7 +426,7 @@ public class TaskController : MonoBehaviour {
 					if (bot)
                     {
                         Current_task.point = bot.transform;
-                        Current_task.radius = bot.InteractableTrigger.radius; ;
+                        Current_task.radius = bot.InteractableTrigger.radius;
                         bot.DotReturnPullWhileNotEated = true;
                     }
                 }
@@ -646,13 +644,9 @@ public class TaskController : MonoBehaviour {
 
                 Debug.Log(req);
 
-                System.Type type = typeof(TaskAction);
-
-                TaskAction type_req = (TaskAction)Enum.Parse(type, req);
+                TaskAction type_req = (TaskAction)Enum.Parse(typeof(TaskAction), req);
                 string match_str = Regex.Match(delitedTargetLine[2], @"[0-9]+").Value;
-                Transform point;
-
-                point = MP[match_str];
+                Transform point = MP[match_str];
 
                 // The second mission's point is the UnderWaterPoint.
                 if (x == 2)
