@@ -20,7 +20,7 @@ public class Radar : MonoBehaviour
     
     float x;
     float y;
-    float a;
+    float heading;
     
     UnityEngine.UI.Image[] botColor;
     
@@ -46,8 +46,8 @@ public class Radar : MonoBehaviour
 
 	void Update()
 	{
-	    a = playerTransform.transform.rotation.eulerAngles.y;
-		transform.rotation = Quaternion.Euler(0, 0, a);
+	    heading = playerTransform.transform.rotation.eulerAngles.y;
+		transform.rotation = Quaternion.Euler(0, 0, heading);
         // All blips are hidden every frame, then only the current creatures are shown again.
         for (int i = 2; i < botColor.Length; i++)
         {
@@ -84,9 +84,9 @@ public class Radar : MonoBehaviour
                 break;
             if (npc == null)
                 continue;
-            Vector3 velocityDif = npc.transform.position - playerTransform.transform.position;
+            Vector3 offset = npc.transform.position - playerTransform.transform.position;
             // 4950 is a squared distance, which is a radius of about 70.4 units.
-            if (velocityDif.sqrMagnitude < 4950f)
+            if (offset.sqrMagnitude < 4950f)
             {
                 // Red means damaging and aggressive, yellow means damaging but not aggressive, and
                 // green means harmless.
@@ -108,9 +108,9 @@ public class Radar : MonoBehaviour
             {
                 botColor[h].color = calpha;
             }
-			a = playerTransform.transform.rotation.eulerAngles.y;
+			heading = playerTransform.transform.rotation.eulerAngles.y;
             // The world x/z offset maps unscaled onto blip x/y.
-            radarObjects[h] .transform.localPosition = new Vector3(velocityDif.x, velocityDif.z, 0);
+            radarObjects[h] .transform.localPosition = new Vector3(offset.x, offset.z, 0);
             
             h += 1;
         }
@@ -121,8 +121,8 @@ public class Radar : MonoBehaviour
             {
                 if (h >= radarObjects.Length)
                     break;
-                Vector3 velocityDif = npc.position - playerTransform.transform.position;
-                if (velocityDif.sqrMagnitude < 4950f)
+                Vector3 offset = npc.position - playerTransform.transform.position;
+                if (offset.sqrMagnitude < 4950f)
                 {
                     botColor[h].color = Color.green;
                 }
@@ -131,8 +131,8 @@ public class Radar : MonoBehaviour
                    
                     botColor[h].color = calpha;
                 }
-                a = playerTransform.transform.rotation.eulerAngles.y;
-                radarObjects[h].transform.localPosition = new Vector3(velocityDif.x, velocityDif.z, 0);
+                heading = playerTransform.transform.rotation.eulerAngles.y;
+                radarObjects[h].transform.localPosition = new Vector3(offset.x, offset.z, 0);
                 h += 1;
             }
         }

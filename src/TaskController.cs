@@ -576,13 +576,13 @@ public class TaskController : MonoBehaviour {
 
         void Progress()
         {
-            int news = current_task.TotalReq;
+            int remaining_req = current_task.TotalReq;
 
-            task_box.SetProgress(total_req - news, total_req);
+            task_box.SetProgress(total_req - remaining_req, total_req);
 
             // Fires OnComplete whenever the remaining total is zero, including the first Progress
             // call after SetTask with a keyless task.
-            if (news == 0 && OnComplete != null)
+            if (remaining_req == 0 && OnComplete != null)
                 OnComplete();
         }
 
