@@ -17,7 +17,7 @@ public class ConfineBot : MonoBehaviour {
     {
         // The init flag keeps the handlers from being subscribed again every frame while the
         // player stays near.
-        if (PlayerIsNear & !init) {
+        if (PlayerIsNear && !init) {
             InitBot();
         }
     }
