@@ -694,12 +694,11 @@ public class TaskController : MonoBehaviour {
 
             foreach (string line in delitedDrityText)
             {
-                string description = line;
                 index++;
 
                 // Line i is written to tasks[i], so the first description line goes to the
                 // survival slot 0 and the file needs no more lines than tasks has.
-                tasks[index].description = description;
+                tasks[index].description = line;
             }
         }
 
